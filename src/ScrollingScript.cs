@@ -1,4 +1,3 @@
-using Platformer;
 using UnityEngine;
 
 public class ScrollingScript : MonoBehaviour

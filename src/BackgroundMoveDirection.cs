@@ -1,0 +1,5 @@
+public enum BackgroundMoveDirection
+{
+    Horisontal,
+    Vertical
+}

@@ -1,0 +1,8 @@
+namespace Platformer
+{
+    public enum FaceDirection
+    {
+        Left = -1,
+        Right = 1
+    }
+}

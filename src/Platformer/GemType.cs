@@ -1,0 +1,9 @@
+namespace Platformer
+{
+    public enum GemType
+    {
+        Simple,
+        Weapon,
+        SuperFireball
+    }
+}

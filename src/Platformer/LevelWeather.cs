@@ -1,0 +1,7 @@
+namespace Platformer
+{
+	public enum LevelWeather
+	{
+		None
+	}
+}

@@ -1,0 +1,9 @@
+namespace PlatformerLib
+{
+	public enum Worlds
+	{
+		Jelesyaka,
+		Crystals,
+		Trial
+	}
+}

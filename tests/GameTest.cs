@@ -1,0 +1,69 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the program afresh, as the example does, with its own preferences file.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    private readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("PLAYER_PREFS", prefs);
+        CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+        Engine.Reset();
+        Host.Ads.Clear();
+        GameState.SelectedWorld = null;
+        GameState.SelectedLevelNumber = null;
+        GameState.ComicsShown = false;
+        GameState.LoadNextLevel = null;
+    }
+
+    public void Dispose()
+    {
+        File.Delete(prefs);
+    }
+
+    /// <summary>Starts the program at the logo and, unless it is the logo, goes straight to the named scene.</summary>
+    protected void StartAt(string scene)
+    {
+        Host.Start();
+        Engine.Frame();
+        if (scene != "LogoScreen")
+        {
+            Engine.LoadScene(scene);
+            Engine.Frame();
+        }
+    }
+
+    protected void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Host.Execute(command);
+        }
+    }
+
+    /// <summary>A new run of the program: memory forgotten, the preferences file read again.</summary>
+    protected void Restart()
+    {
+        Engine.Reset();
+    }
+
+    protected static bool Drew(string text)
+    {
+        return Engine.GuiLines.Any(line => line.Contains(text));
+    }
+
+    protected static string Line(string text)
+    {
+        return Engine.GuiLines.FirstOrDefault(line => line.Contains(text));
+    }
+}

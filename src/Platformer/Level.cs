@@ -249,17 +249,16 @@ namespace Platformer
 				if (line.Length == 0)
 					break;
 
-				// width is set from the current row before the comparison, so the check can never
-				// fire and rows of unequal length are not rejected here.
-				width = line.Length;
+				// width is taken from the first row, so a row of another length is rejected here.
+				if (lines.Count == 0)
+					width = line.Length;
 				lines.Add(line);
 
 				if (line.Length != width)
 					throw new Exception(string.Format("The length of line {0} is different from all preceeding lines.", lines.Count));
 			}
 
-			// Every row is read up to the last row's width, so a shorter row before it raises an
-			// index error.
+			// Every row is read up to the common width checked above.
 			for (int y = 0; y < lines.Count; y++)
 			{
 				for (int x = 0; x < width; x++)

@@ -136,7 +136,7 @@ namespace Platformer
 		public LayerMask whatIsCharacter;
 		private float groundRadius = 0.1f;
 
-		public Transform Player;
+		public Transform Player { get { return Level.Player.Character.transform; } }
 		 /// <summary>
 		 /// Adds the platform's horizontal velocity to the player when the platform is touched
 		 /// while grounded, so the rider is carried along. Only left-right platforms do this.

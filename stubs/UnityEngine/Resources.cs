@@ -61,7 +61,7 @@ namespace UnityEngine
             width = Math.Max(0, x - padding);
             height = textures.Length == 0 ? 0 : textures.Max(t => t.height);
             pixels = new Color[width * height];
-            name = string.Join("+", textures.Select(t => t.name));
+            name = string.Join("+", textures.Select(t => t.name.Substring(t.name.LastIndexOf('/') + 1)));
             return rects;
         }
 
@@ -71,6 +71,7 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>An asset's name is the path it was loaded by.</summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -96,7 +97,7 @@ namespace UnityEngine
             if (!cache.TryGetValue(file, out asset))
             {
                 asset = Read(file);
-                asset.name = Path.GetFileNameWithoutExtension(file);
+                asset.name = path;
                 cache[file] = asset;
             }
             return asset;

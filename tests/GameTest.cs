@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Platformer;
+using PlatformerLib;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +57,41 @@ public abstract class GameTest : IDisposable
     protected void Restart()
     {
         Engine.Reset();
+    }
+
+    /// <summary>Starts the given level in Scene1 as the level select does, its comic already shown.</summary>
+    protected static Level Play(Worlds world, int number)
+    {
+        GameState.SelectedWorld = world;
+        GameState.SelectedLevelNumber = number;
+        GameState.ComicsShown = true;
+        Host.Start();
+        Engine.Frame();
+        Engine.LoadScene("Scene1");
+        Engine.Frame();
+        return GameState.Level;
+    }
+
+    protected static Transform Hero
+    {
+        get { return GameState.Level.Player.Character.transform; }
+    }
+
+    /// <summary>Puts the hero at x, y at rest.</summary>
+    protected static void Place(float x, float y)
+    {
+        Hero.position = new Vector2(x, y);
+        Hero.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+    }
+
+    protected static Vector3 CameraPosition
+    {
+        get { return UnityEngine.Camera.main.transform.position; }
+    }
+
+    protected static GameObject[] Named(string name)
+    {
+        return Engine.Objects.Where(o => o.name == name).ToArray();
     }
 
     protected static bool Drew(string text)

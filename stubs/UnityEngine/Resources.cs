@@ -71,7 +71,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>An asset's name is the path it was loaded by.</summary>
+    /// <summary>An asset's name is the path it was loaded by; a prefab's is its root's.</summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -97,7 +97,10 @@ namespace UnityEngine
             if (!cache.TryGetValue(file, out asset))
             {
                 asset = Read(file);
-                asset.name = path;
+                if (!(asset is GameObject))
+                {
+                    asset.name = path;
+                }
                 cache[file] = asset;
             }
             return asset;

@@ -45,7 +45,7 @@ public abstract class GameTest : IDisposable
         }
     }
 
-    protected void Run(params string[] commands)
+    protected static void Run(params string[] commands)
     {
         foreach (string command in commands)
         {

@@ -173,6 +173,7 @@ public class LevelTests : GameTest
         Assert.Equal(-1.5f, CameraPosition.y, 3);
 
         UnityEngine.Object.Destroy(GameObject.Find("MonsterB"));
+        Run("wait 0.1");
         Place(8, -1.96f);
         Run("wait 1", "key LeftArrow 0.5");
         Assert.True(CameraPosition.x < Hero.position.x - 0.5f);

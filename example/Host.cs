@@ -58,9 +58,13 @@ public static class Host
         Engine.LoadScene("LogoScreen");
     }
 
-    /// <summary>Runs one command: tap X Y, hold X Y SECONDS, key NAME [SECONDS] or wait SECONDS.</summary>
+    /// <summary>
+    /// Runs one command: tap X Y, hold X Y SECONDS, key NAME [SECONDS] or wait SECONDS. When it
+    /// changes the scene, one more frame lets the new scene draw.
+    /// </summary>
     public static void Execute(string command)
     {
+        string scene = Engine.SceneName;
         string[] words = command.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         switch (words[0])
         {
@@ -84,6 +88,10 @@ public static class Host
                 break;
             default:
                 throw new ArgumentException("unknown command: " + words[0]);
+        }
+        if (Engine.SceneName != scene)
+        {
+            Engine.Frame();
         }
     }
 

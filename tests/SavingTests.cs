@@ -3,6 +3,7 @@ using System.ComponentModel;
 using DataSave;
 using Platformer;
 using PlatformerLib;
+using UnityEngine;
 using Xunit;
 
 public class SavingTests : GameTest
@@ -73,5 +74,20 @@ public class SavingTests : GameTest
         var error = Assert.Throws<ArgumentException>(() => EnumHelper.GetValues<int>());
         Assert.Equal("Type 'Int32' is not an enum", error.Message);
         Assert.Throws<ArgumentException>(() => EnumHelper.GetValues(typeof(string)));
+    }
+
+    [Fact]
+    public void CombineTexturesBlendsByTheOverlaysAlphaAndTheGameIsATrial()
+    {
+        var baseTexture = new Texture2D(3, 1);
+        baseTexture.SetPixels(new[] { Color.white, Color.white, Color.white });
+        var overlay = new Texture2D(3, 1);
+        overlay.SetPixels(new[] { new Color(0, 0, 0, 0), new Color(0, 0, 0, 0.5f), Color.black });
+        var combine = typeof(Level).Assembly.GetType("Platformer.SelectLevelScreen").GetMethod("CombineTextures");
+
+        var combined = (Texture2D)combine.Invoke(null, new object[] { baseTexture, overlay });
+
+        Assert.Equal(new[] { 1f, 0.5f, 0f }, Array.ConvertAll(combined.GetPixels(), c => c.r));
+        Assert.True(License.ApplicationLicense.IsInTrialMode);
     }
 }

@@ -123,7 +123,7 @@ namespace UnityEngine
                     return new AudioClip();
                 default:
                     var links = new List<Action>();
-                    GameObject template = Build(XElement.Load(file), null, links);
+                    GameObject template = Build(XElement.Load(file), null, null, links);
                     links.ForEach(link => link());
                     return template;
             }
@@ -134,9 +134,10 @@ namespace UnityEngine
             return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
         }
 
-        private static GameObject Build(XElement element, GameObject parent, List<Action> links)
+        private static GameObject Build(XElement element, GameObject parent, GameObject root, List<Action> links)
         {
             var gameObject = new GameObject((string)element.Attribute("name"), true);
+            root = root ?? gameObject;
             gameObject.layer = (int?)element.Attribute("layer") ?? 0;
             gameObject.tag = (string)element.Attribute("tag") ?? gameObject.tag;
             gameObject.transform.parent = parent == null ? null : parent.transform;
@@ -146,7 +147,7 @@ namespace UnityEngine
             {
                 if (child.Name.LocalName == "GameObject")
                 {
-                    Build(child, gameObject, links);
+                    Build(child, gameObject, root, links);
                     continue;
                 }
                 Type type = Engine.FindType(child.Name.LocalName);
@@ -164,7 +165,7 @@ namespace UnityEngine
                     }
                     if (typeof(Object).IsAssignableFrom(field.FieldType))
                     {
-                        links.Add(() => field.SetValue(component, Reference(TopOf(gameObject), attribute.Value, field.FieldType)));
+                        links.Add(() => field.SetValue(component, Reference(root, attribute.Value, field.FieldType)));
                     }
                     else
                     {
@@ -173,16 +174,6 @@ namespace UnityEngine
                 }
             }
             return gameObject;
-        }
-
-        private static GameObject TopOf(GameObject gameObject)
-        {
-            Transform t = gameObject.transform;
-            while (t.parent != null)
-            {
-                t = t.parent;
-            }
-            return t.gameObject;
         }
 
         /// <summary>A child's name in the same prefab, else another prefab's path.</summary>
@@ -194,9 +185,13 @@ namespace UnityEngine
 
         private static object Parse(Type type, string value)
         {
-            if (type.IsEnum || !type.Namespace.StartsWith("UnityEngine"))
+            if (type.IsEnum)
             {
-                return type.IsEnum ? Enum.Parse(type, value, true) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+                return Enum.Parse(type, value, true);
+            }
+            if (!type.Namespace.StartsWith("UnityEngine"))
+            {
+                return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             }
             float[] numbers = value.Split(',').Select(n => float.Parse(n.Trim(), CultureInfo.InvariantCulture)).ToArray();
             if (type == typeof(Vector2))

@@ -126,6 +126,12 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	void Update () 
 	{
+		// OnEnable may have left for another scene without a level; that scene replaces this one.
+		if (level == null)
+		{
+			return;
+		}
+
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			isPause = !isPause;
@@ -217,6 +223,11 @@ public class GameController : MonoBehaviour
 			return;
 		}
 
+		if (level == null)
+		{
+			return;
+		}
+
 		GUIStyle myStyle = new GUIStyle ();
 		myStyle.alignment = TextAnchor.UpperRight;
 		if (isPause)
@@ -232,8 +243,8 @@ public class GameController : MonoBehaviour
 		GUI.Label(new Rect( 10, 10, 100, 40), thisLanguageManager.GetTextValue("HUD.Score") + level.Score);
 		GUI.Label(new Rect( 10, 30, 100, 40), thisLanguageManager.GetTextValue("HUD.Force") + level.Player.FireBallsCount);
 		
-		// The death overlay appears only after 1.5 s of GUI time, then any click revives at the
-		// checkpoint or start.
+		// The death overlay appears only after 1.5 s, counted once a frame on the repaint pass,
+		// then any click revives at the checkpoint or start.
 		if (!level.Player.IsAlive)
 		{
 			if (overlaydelay <= 0)
@@ -256,7 +267,7 @@ public class GameController : MonoBehaviour
 					}
 				}
 			}
-			else
+			else if (Event.current.type == EventType.Repaint)
 			{
 				overlaydelay -= Time.deltaTime;
 			}
@@ -292,18 +303,22 @@ public class GameController : MonoBehaviour
 				progressSaved = true;
 			}
 
-			// Star textures are rebuilt and packed on every GUI call while the win screen shows.
+			// The stars are packed on every GUI call while the win screen shows, into one texture
+			// made once.
 			var starsTextures = new Texture2D[3];
-			allStarts = new Texture2D (0,0);
+			if (allStarts == null)
+			{
+				allStarts = new Texture2D (0,0);
+			}
 			for (int i = 1; i <= 3; i++)
 			{
 				if(i <= startsCount)
 				{
-					starsTextures[i -1] = Instantiate (star_yes) as Texture2D;
+					starsTextures[i -1] = star_yes;
 				}
 				else
 				{
-					starsTextures[i - 1] = Instantiate (star_no) as Texture2D;
+					starsTextures[i - 1] = star_no;
 				}
 
 			}

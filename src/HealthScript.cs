@@ -68,10 +68,10 @@ public class HealthScript : MonoBehaviour
             // enemies.
             if (shot.isEnemyShot != this.isEnemy)
             {
-                // While the player's sword is active, any opposing shot this object receives is
+                // While the player's sword is active, an enemy shot that reaches the player is
                 // reflected instead: its direction and sprite are flipped and it is sent upward,
                 // not destroyed.
-                if (!GameState.Level.Player.IsDoSword)
+                if (isEnemy || !GameState.Level.Player.IsDoSword)
                 {
                     Damage(shot.damage);
                     Destroy(shot.gameObject);

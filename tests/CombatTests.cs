@@ -45,6 +45,13 @@ public class CombatTests : GameTest
         Assert.Equal(1, GameState.Level.Player.FireBallsCount);
         Assert.False(monster.GetComponent<Enemy>().IsAlive);
         Assert.True(GameState.Level.Player.IsAlive);
+
+        Play(Worlds.Jelesyaka, 2);
+        Run("wait 0.5", "key RightArrow 1.5");
+        monster = Monster("MonsterA");
+        Place(8.4f, -1.96f);
+        Run("key Z", "key RightControl 1");
+        Assert.False(monster.GetComponent<Enemy>().IsAlive);
     }
 
     [Fact]

@@ -213,11 +213,11 @@ public class LevelTests : GameTest
         Play(Worlds.Jelesyaka, 2);
         UnityEngine.Object.Destroy(GameObject.Find("MonsterA"));
         Place(12.7f, -1.9f);
-        Run("wait 1.5");
+        Run("wait 1.8");
         Assert.Empty(GrownSpikes());
         Assert.True(GameState.Level.Player.IsAlive);
 
-        Run("wait 0.5");
+        Run("wait 0.4");
         Assert.Single(GrownSpikes());
         Assert.False(GameState.Level.Player.IsAlive);
 
@@ -244,6 +244,13 @@ public class LevelTests : GameTest
         Assert.Equal(-1.96f, Hero.position.y, 2);
         Assert.Equal(offset, Hero.position.x - platform.position.x, 1);
         Assert.True(platform.position.x < 4.5f);
+
+        Place(0.7f, -1.96f);
+        Run("wait 0.5");
+        var shot = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Content/Sprites/Shots/Fireball"));
+        shot.transform.position = platform.position;
+        Run("wait 0.1");
+        Assert.Equal(0.7f, Hero.position.x, 3);
 
         Play(Worlds.Jelesyaka, 5);
         Place(7, -4.5f);

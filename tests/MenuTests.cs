@@ -27,7 +27,9 @@ public class MenuTests : GameTest
         StartAt("LogoScreen");
         Run("wait 3");
 
-        Assert.True(Drew("Texture [0,0,800,480] Content/Menu/Logo/Logo-20"));
+        Assert.Contains("Texture [0,0,800,480] Content/Menu/Logo/Logo-1", Engine.GuiLines);
+        Run("wait 1.1");
+        Assert.Contains("Texture [0,0,800,480] Content/Menu/Logo/Logo-2", Engine.GuiLines);
         Assert.True(Drew("\"Tap to continue\""));
         Assert.StartsWith("play Content/Music/Music", Engine.Played[0]);
         Assert.Equal("NeedShowBottomBanerAdvertise", Host.Ads[0]);

@@ -14,8 +14,10 @@ public class SavingTests : GameTest
         var progress = GameProgress.Load();
         progress.LevelCompleted["Jelesyaka"] = 7;
         progress.SetAchievment("Jelesyaka", 7, 2);
+        progress.AdditionalData = "progress";
         GameProgress.Save(progress);
         var settings = GameSettings.Load();
+        settings.AdditionalData = "settings";
         settings.Language = "ru";
         settings.DisableSound = true;
         settings.GameStartedCount = 3;
@@ -28,6 +30,8 @@ public class SavingTests : GameTest
         Assert.Equal(7, progress.LevelCompleted["Jelesyaka"]);
         Assert.Equal(0, progress.LevelCompleted["Crystals"]);
         Assert.Equal(2, progress.GetAchievment("Jelesyaka", 7));
+        Assert.Equal("progress", progress.AdditionalData);
+        Assert.Equal("settings", settings.AdditionalData);
         Assert.Equal("ru", settings.Language);
         Assert.True(settings.DisableSound);
         Assert.Equal(3, settings.GameStartedCount);

@@ -105,8 +105,6 @@ namespace DataSave
 		public static void Save(ProgressData progressData)
 		{
 			PlayerPrefs.SetString("Achievments", progressData.Achievments);
-			// Progress and settings share the "AdditionalData" key, so saving either one
-			// overwrites the other's value.
 			PlayerPrefs.SetString("AdditionalData", progressData.AdditionalData);
 			PlayerPrefs.SetInt("Score", progressData.Score);
 
@@ -137,7 +135,7 @@ namespace DataSave
 			// passed to ChangeLanguage as is.
 			var loadedData = new GameSettingsData() {
 				DisableSound = PlayerPrefs.GetInt("DisableSound", 0) > 0,
-				AdditionalData = PlayerPrefs.GetString("AdditionalData", string.Empty),
+				AdditionalData = PlayerPrefs.GetString("SettingsAdditionalData", string.Empty),
 				Language = PlayerPrefs.GetString("Language", string.Empty),
 				GameStartedCount = PlayerPrefs.GetInt("GameStartedCount", 0),
 				WasRated = PlayerPrefs.GetInt("WasRated", 0) > 0,
@@ -150,7 +148,7 @@ namespace DataSave
 		public static void Save(GameSettingsData gameSettingsData)
 		{
 			PlayerPrefs.SetInt("DisableSound", gameSettingsData.DisableSound ? 1 : 0);
-			PlayerPrefs.SetString("AdditionalData", gameSettingsData.AdditionalData);
+			PlayerPrefs.SetString("SettingsAdditionalData", gameSettingsData.AdditionalData);
 			PlayerPrefs.SetString("Language", gameSettingsData.Language);
 			PlayerPrefs.SetInt("GameStartedCount", gameSettingsData.GameStartedCount);
 			PlayerPrefs.SetInt("WasRated", gameSettingsData.WasRated ? 1 : 0);

@@ -269,13 +269,13 @@ namespace Platformer
 			}
 
 			// One tile is 0.7 wide and 0.56 high. A 40 by 15 grid gives camera limits of 28 by
-			// 8.4. Heights count every split row, including the empty ones after the grid.
+			// 8.4. Heights count the grid's rows, not the empty ones after it.
 			var cameraComponent = UnityEngine.Camera.main.GetComponent<Camera>();
-			cameraComponent.Limits = new Rect(0, 0, splittedText[0].Length*0.7f, splittedText.Length*0.56f);
+			cameraComponent.Limits = new Rect(0, 0, splittedText[0].Length*0.7f, lines.Count*0.56f);
 
 			// Adds a column of blocks left of column 0 and one at the last column index, so the
 			// player cannot walk off either side.
-			CreateStopTiles(splittedText[0].Length-1, splittedText.Length);
+			CreateStopTiles(splittedText[0].Length-1, lines.Count);
 		}
 
 		private void CreateStopTiles(int right, int top)

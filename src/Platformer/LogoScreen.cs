@@ -60,9 +60,7 @@ namespace Platformer
 
 		private void FixedUpdate()
 		{
-			// Time.time is the total elapsed time, not a step, so the sum grows faster each tick
-			// and the animation speeds up as it plays.
-			time += Time.time;
+			time += Time.fixedDeltaTime;
 
 	        while (time > frameTime)
             {

@@ -138,12 +138,12 @@ namespace Platformer
 
 		public Transform Player { get { return Level.Player.Character.transform; } }
 		 /// <summary>
-		 /// Adds the platform's horizontal velocity to the player when the platform is touched
-		 /// while grounded, so the rider is carried along. Only left-right platforms do this.
+		 /// Adds the platform's horizontal velocity to the player when the player touches the
+		 /// platform while grounded, so the rider is carried along. Only left-right platforms do this.
 		 /// </summary>
 		 void OnTriggerEnter2D(Collider2D otherCollider)
 		{
-			if (Level != null && Level.Player.IsGrounded)
+			if (Level != null && Level.Player.IsGrounded && otherCollider.transform == Player)
 			{
 				var moveScript = GetComponent<MoveScript>();
 					if (moveScript != null && moveType == MoveType.LeftRight)

@@ -118,9 +118,12 @@ namespace Platformer
             var xOffcet = 100;
             var yOffcet = 140;
 
-            // The star strip is rebuilt on every OnGUI call, each time with a new texture and
-            // fresh instantiated star copies.
-            allStarts = new Texture2D(0,0);
+            // The star strip is repacked on every OnGUI call into one texture, made once, from
+            // the loaded stars themselves.
+            if (allStarts == null)
+            {
+                allStarts = new Texture2D(0,0);
+            }
             for (int i = from; i <= to; i++)
             {
                 var starsCount = progressData.GetAchievment(world.ToString(), i);
@@ -129,11 +132,11 @@ namespace Platformer
                 {
                     if (j <= starsCount)
                     {
-                        arrayStar[j - 1] = Instantiate(star_yes) as Texture2D;
+                        arrayStar[j - 1] = star_yes;
                     }
                     else
                     {
-                        arrayStar[j - 1] = Instantiate(star_no) as Texture2D;
+                        arrayStar[j - 1] = star_no;
                     }
 
                 }

@@ -19,7 +19,7 @@ namespace Platformer {
             Screen.SetResolution(800, 480, true);
             crystalsButton = Resources.Load(@"Content/Levels/" + Worlds.Crystals.ToString() + "/WorldBgr") as Texture2D;
             crystalsButtonDis = Resources.Load(@"Content/Levels/" + Worlds.Crystals.ToString() + "/WorldBgrDisabled") as Texture2D;
-            romeButtonBrg = Resources.Load(@"Content/Levels/" + Worlds.Jelesyaka.ToString() + "/WorldBgrDisabled") as Texture2D;
+            romeButtonBrg = Resources.Load(@"Content/Levels/" + Worlds.Jelesyaka.ToString() + "/WorldBgr") as Texture2D;
 
             thisLanguageManager = LanguageManager.Instance;
             var settings = DataSave.GameSettings.Load();

@@ -34,7 +34,7 @@ namespace Platformer {
             isUserOnTile = Physics2D.OverlapArea(transform.position, new Vector2(transform.position.x + Tile.Width, transform.position.y + Tile.Height), whatIsPlayer);
             // Once started, the timer keeps running even after the player steps off.
             if (isUserOnTile || ElapsedGameTime != 0)
-                ElapsedGameTime += Time.fixedDeltaTime;
+                ElapsedGameTime += Time.deltaTime;
 
             // Spikes spawn once per cycle, when the timer reaches WaitSeconds (2, set in Start).
             if (WaitSeconds <= ElapsedGameTime && !spikesShowen) {

@@ -32,6 +32,16 @@ namespace UnityEngine
         }
     }
 
+    public enum EventType { Repaint }
+
+    /// <summary>The GUI event being handled: the stand-in runs OnGUI once a frame, as its repaint pass.</summary>
+    public class Event
+    {
+        public EventType type = EventType.Repaint;
+
+        public static Event current { get { return new Event(); } }
+    }
+
     public static class GUI
     {
         public delegate void WindowFunction(int id);

@@ -36,22 +36,19 @@ public class CombatTests : GameTest
     [Fact]
     public void AFireballSpendsOneAndKillsAnEnemy()
     {
-        Play(Worlds.Jelesyaka, 2);
-        Run("wait 0.5", "key RightArrow 1.5");
-        Transform monster = Monster("MonsterA");
-        Place(8.4f, -1.96f);
-        Run("key Z", "wait 1");
+        // The second time the sword is swung while the fireball flies.
+        foreach (string whileFlying in new[] { "wait 1", "key RightControl 1" })
+        {
+            Play(Worlds.Jelesyaka, 2);
+            Run("wait 0.5", "key RightArrow 1.5");
+            Transform monster = Monster("MonsterA");
+            Place(8.4f, -1.96f);
+            Run("key Z", whileFlying);
 
-        Assert.Equal(1, GameState.Level.Player.FireBallsCount);
-        Assert.False(monster.GetComponent<Enemy>().IsAlive);
-        Assert.True(GameState.Level.Player.IsAlive);
-
-        Play(Worlds.Jelesyaka, 2);
-        Run("wait 0.5", "key RightArrow 1.5");
-        monster = Monster("MonsterA");
-        Place(8.4f, -1.96f);
-        Run("key Z", "key RightControl 1");
-        Assert.False(monster.GetComponent<Enemy>().IsAlive);
+            Assert.Equal(1, GameState.Level.Player.FireBallsCount);
+            Assert.False(monster.GetComponent<Enemy>().IsAlive);
+            Assert.True(GameState.Level.Player.IsAlive);
+        }
     }
 
     [Fact]
